@@ -35,16 +35,17 @@ namespace ContentProcessors
 
                 // Vertex count is buffer bytes divided by stride, e.g. 3200 bytes at a 32-byte
                 // stride gives 100 vertices.
-                int numVertices = mesh.VertexBuffer.VertexData.Length / VertexDeclaration.GetVertexStrideSize(elements, 0);
+                int stride = VertexDeclaration.GetVertexStrideSize(elements, 0);
+                int numVertices = mesh.VertexBuffer.VertexData.Length / stride;
                 VertexPositionNormalTexture[] vertices = new VertexPositionNormalTexture[numVertices];
                 
                 for (int v = 0; v < numVertices; v++)
                 {
-                    // Elements must be consumed in declaration order with their exact byte sizes;
-                    // any element usage not handled below reads nothing and misaligns every later
-                    // vertex.
+                    // Each element is read from its own offset in the vertex, so an element usage
+                    // not handled below is passed over.
                     foreach (VertexElement element in elements)
                     {
+                        stream.Position = v * stride + element.Offset;
                         switch (element.VertexElementUsage)
                         {
                             case VertexElementUsage.Position:
@@ -60,16 +61,15 @@ namespace ContentProcessors
                                 break;
 
                             case VertexElementUsage.TextureCoordinate:
-                                // Only the first texture channel is kept; for other channels
-                                // nothing is read, so their bytes are not skipped.
+                                // Only the first texture channel is kept; other channels are
+                                // passed over.
                                 if (element.UsageIndex != 0)
                                     break;
                                 vertices[v].TextureCoordinate.X = reader.ReadSingle();
                                 vertices[v].TextureCoordinate.Y = reader.ReadSingle();
                                 break;
 
-                            // Point-size data is read and discarded only to advance the stream
-                            // past it.
+                            // Point-size data is read and discarded.
                             case VertexElementUsage.PointSize:
                                 System.Console.WriteLine(element.VertexElementFormat.ToString());
 

@@ -58,6 +58,19 @@ namespace ContentProcessors.Tests
         }
 
         [Fact]
+        public void ProcessPassesOverElementsThatItDoesNotRead()
+        {
+            MeshContent mesh = Mesh(0, 1, 2);
+            mesh.Channels.Insert(2, Channel(VertexElementUsage.Color, 0, new uint[] { 0xFF0000FF, 0xFF00FF00, 0xFFFF0000 }));
+            mesh.Channels.Add(Channel(VertexElementUsage.TextureCoordinate, 1, new[] { new Vector2(5, 6), new Vector2(7, 8), new Vector2(9, 9) }));
+            mesh.Channels.Add(Channel(VertexElementUsage.PointSize, 0, new[] { 3f, 4f, 5f }));
+
+            ModelContent model = new PositionNormalTexture().Process(mesh, new ContentProcessorContext());
+
+            Assert.Equal(Triangle, ((MeshData)model.Meshes[0].Tag).Vertices);
+        }
+
+        [Fact]
         public void CompiledMeshDataLoadsBackThroughTheReaderItNames()
         {
             MeshData data = new MeshData(Triangle, new[] { 0, 1, 2 }, new[] { new Vector3(0, 0, 1) });

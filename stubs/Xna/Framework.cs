@@ -64,6 +64,7 @@ namespace Microsoft.Xna.Framework.Graphics
         Normal,
         TextureCoordinate,
         PointSize,
+        Color,
     }
 
     public enum VertexElementFormat
