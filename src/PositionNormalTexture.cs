@@ -112,11 +112,12 @@ namespace ContentProcessors
 
                     // Crossing (p2 - p0) with (p1 - p0) sets the normal's side by winding order;
                     // swapping operands flips every face normal. A degenerate triangle gives a
-                    // zero vector, and normalizing it yields non-finite components.
+                    // zero vector, which is kept as its normal since it cannot be normalized.
                     Vector3 a = p2 - p0;
                     Vector3 b = p1 - p0;
                     Vector3 c = Vector3.Cross(a, b);
-                    c.Normalize();
+                    if (c != Vector3.Zero)
+                        c.Normalize();
 
                     faceNormals[j] = c;
                 }

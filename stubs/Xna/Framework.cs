@@ -23,6 +23,8 @@ namespace Microsoft.Xna.Framework
         public float Y = Y;
         public float Z = Z;
 
+        public static Vector3 Zero => default;
+
         public static Vector3 operator -(Vector3 a, Vector3 b)
         {
             return new Vector3(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
