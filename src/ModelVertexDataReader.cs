@@ -6,7 +6,7 @@ using Microsoft.Xna.Framework.Content;
 namespace ContentProcessors
 {
     /// <summary>
-    /// XNA Framework "serializer". Builds MeshData objects from data compiled into an XNB,
+    /// XNA Framework "deserializer". Builds MeshData objects from data compiled into an XNB,
     /// reading the values in the same order as ModelVertexDataWriter wrote them.
     /// 
     /// MUST derive from type ContentTypeReader&lt;<i>T</i>&gt;, where &lt;<i>T</i>&gt; equals the class written by the ContentTypeWriter&lt;<i>W</i>&gt;

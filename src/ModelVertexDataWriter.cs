@@ -9,7 +9,7 @@ using Microsoft.Xna.Framework.Content.Pipeline.Serialization.Compiler;
 namespace ContentProcessors
 {
     /// <summary>
-    /// XNA Framework "reverser". Determines how to serialize into an XNB what
+    /// XNA Framework "serializer". Determines how to serialize into an XNB what
     /// the MeshData object has been processed into.
     /// </summary>
     [ContentTypeWriter]
